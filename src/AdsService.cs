@@ -23,7 +23,7 @@ public class AdsService : MonoBehaviour {
             XmlElement cel = (XmlElement)Marketplace.Document.GetElementsByTagName("marketplace")[0];
             if (cel.HasAttribute("dayPeriod"))
             {
-                DayPeriod = int.Parse(cel.GetAttribute("dayPeriod"));
+                Days = DayPeriod = int.Parse(cel.GetAttribute("dayPeriod"));
             }
             if (cel.HasAttribute("ads"))
             {

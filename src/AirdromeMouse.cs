@@ -509,7 +509,7 @@ public class AirdromeMouse : MonoBehaviour
     /// The first save wins: IsComplete blocks later saves, the failure timer in Jump, and the panic
     /// start.
     /// </summary>
-    public void StartSaving(SceneMessage message)
+    public void StartSaving(SceneMessage message = null)
     {
         if (IsComplete)
             return;

@@ -149,7 +149,7 @@ public class ExhausterCarHosePipeController : MonoBehaviour
             Transform collidedTransform = collider.transform;
             collidedTransform.parent = _tube.transform;
             collidedTransform.localPosition = new Vector3(collidedTransform.localPosition.x, collidedTransform.localPosition.y, 0.01f);
-            collidedTransform.GetComponent<TransformTranslateController>().Reset(_fan.transform, 0, 50);
+            collidedTransform.GetComponent<TransformTranslateController>().Reset(_fan.transform, 0, 50, 0, true);
             collidedTransform.animation.Play("SmokeFadeOut");
         }
     }
@@ -191,7 +191,7 @@ public class ExhausterCarHosePipeController : MonoBehaviour
         }
 
         obj.localPosition = new Vector3(obj.localPosition.x, obj.localPosition.y, 0.01f);
-        obj.GetComponent<TransformTranslateController>().Reset(newGoal, 0, 5);
+        obj.GetComponent<TransformTranslateController>().Reset(newGoal, 0, 5, 0, true);
     }
 
     private void RollUpTheHose()

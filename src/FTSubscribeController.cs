@@ -15,14 +15,14 @@ public class FTSubscribeController : MonoBehaviour
     [SerializeField]
     private bool _enableChildProtection = true;
 
-    void OnEnable()
+    protected virtual void OnEnable()
     {
         EasyTouch.On_SimpleTap += OnSimpleTap;
         SceneMessenger.Instance.Subscribe(MathUnlocker.RemoveProtectionMessage, OpenSubscribe);
         SceneMessenger.Instance.Subscribe(MathUnlocker.CloseMessage, MathUnlockerClosed);
     }
 
-    void Start()
+    protected virtual void Start()
     {
         var email = PlayerPrefs.GetString(ForParentsHelper.Instance.PrefKeySubscribeEmail, null);
         // The static flag keeps the form from reappearing when the scene is reloaded in the same
@@ -64,7 +64,7 @@ public class FTSubscribeController : MonoBehaviour
         }
     }
 
-    void OnDisable()
+    protected virtual void OnDisable()
     {
         EasyTouch.On_SimpleTap -= OnSimpleTap;
         SceneMessenger.Instance.Unsubscribe(MathUnlocker.RemoveProtectionMessage, OpenSubscribe);
@@ -109,11 +109,12 @@ public class FTSubscribeController : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing the math lock without solving it sends the player back to the main scene.
+    /// Closing the math lock without solving it sends the player back to the main scene; a right
+    /// answer has already opened the form.
     /// </summary>
     private void MathUnlockerClosed(SceneMessage message)
     {
-        if(message.Sender == this)
+        if(message.Sender == this && !_form.activeSelf)
         {
             SceneManager.Instanse.LoadLevel("Main", true);
         }

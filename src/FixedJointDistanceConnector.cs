@@ -23,7 +23,9 @@ public class FixedJointDistanceConnector : MonoBehaviour {
 	private GameObject _oldParent;
 
 	void Start () {
-	
+		SceneMessenger.Instance.Subscribe(OnDisconnectMessage, Disconnect);
+		SceneMessenger.Instance.Subscribe(OnActivateMessage, Activate);
+		SceneMessenger.Instance.Subscribe(OnDeactivateMessage, Deactivate);
 	}
 
 	private void Disconnect(SceneMessage message) {

@@ -11,6 +11,10 @@ public class MathUnlocker : MonoBehaviour {
 	static public string ShowMessage = "TryToRemoveProtectionByMathUnlocker";
 	static public string RemoveProtectionMessage = "RemoveProtectionByMathUnlocker";
 	static public string CloseMessage = "MathUnlockerClosed";
+	// The caller of ShowGlobal parks what it asked for here; a right answer or a close clears it.
+	static public object Sender;
+	static public event System.Action OnComplete;
+	static private System.Action _globalCallback;
 
 	[SerializeField]
 	private tk2dTextMesh _puzzleText;
@@ -135,6 +139,8 @@ public class MathUnlocker : MonoBehaviour {
 		if(_answer.Text == _members[_xElement].ToString()) {
 			AssetsCore.EventTracker.Log("Math Answer Success");
 			AssetsCore.EventTracker.EndTimed("View Math Unlocker");
+			if(_globalCallback != null) _globalCallback();
+			if(OnComplete != null) OnComplete();
 			Close();
 			SceneMessenger.Instance.Send(RemoveProtectionMessage, _lockedObject, null);
 			SceneMessenger.Instance.Send(CloseMessage, _lockedObject, null); 
@@ -149,6 +155,16 @@ public class MathUnlocker : MonoBehaviour {
 		_answer.HideKeyboard();
 		_answer.Text = string.Empty;
 		_content.SetActive(false);
+		Sender = null;
+		_globalCallback = null;
+	}
+
+	/// <summary>
+	/// Opens the gate without a sender object; a right answer calls the callback, then OnComplete.
+	/// </summary>
+	static public void ShowGlobal(System.Action callback) {
+		_globalCallback = callback;
+		SceneMessenger.Instance.Send(ShowMessage);
 	}
 
 	/// <summary>

@@ -15,8 +15,8 @@ public class PopUpControlHelp : MonoBehaviour {
 	[SerializeField]
 	private string HideAnimationName = "InfoPopUpHide";
 
-	void Start () {
-
+	private void OnEnable() {
+		EasyTouch.On_TouchStart += TouchStart;
 	}
 	
 	private void OnDisable() {

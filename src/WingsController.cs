@@ -15,7 +15,7 @@ public class WingsController : MonoBehaviour {
     /// </summary>
     private void SpreadWings() {
         _rightWings.transform.localPosition = new Vector3(_rightWings.transform.localPosition.x + 0.5f, _rightWings.transform.localPosition.y, _rightWings.transform.localPosition.z + 0.1f);
-        _lefttWings.transform.localPosition = new Vector3(_rightWings.transform.localPosition.x - 0.4f, _rightWings.transform.localPosition.y, _rightWings.transform.localPosition.z + 0.1f);
+        _lefttWings.transform.localPosition = new Vector3(_lefttWings.transform.localPosition.x - 0.4f, _lefttWings.transform.localPosition.y, _lefttWings.transform.localPosition.z + 0.1f);
 
         _bat.animation.Play("WingsAnimation");
         if (audio != null) {

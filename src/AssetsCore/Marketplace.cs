@@ -223,7 +223,7 @@ namespace AssetsCore {
 		}
 		
 		private IEnumerator CacheImage(string id, string version, string url){			
-			if(_existsErrors) yield break;		
+			if(_existsErrors){ _downloadImages.Remove(id); CheckLoad(); yield break; }
 			version = Versions.ContainsKey(id) ? Versions[id] : version;			
 			WWW wwwObject = WWWUtil.CachedWWW(url, version, null);
 			Debug.Log("Download: " + id + " " + wwwObject.url);
