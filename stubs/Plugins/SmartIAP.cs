@@ -37,6 +37,11 @@ public class SmartIAP
     internal static readonly Dictionary<string, SmartIAPItem> Items = new Dictionary<string, SmartIAPItem>();
     internal static readonly List<string> PurchaseRequests = new List<string>();
 
+    static SmartIAP()
+    {
+        UnityEngine.EngineHost.ResetHooks.Add(() => { Items.Clear(); PurchaseRequests.Clear(); });
+    }
+
     private SmartIAP()
     {
     }

@@ -147,6 +147,11 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
+            foreach (var go in Objects)
+            {
+                go.IsDestroyed = true;
+                go.Components.ForEach(c => c.IsDestroyed = true);
+            }
             Objects.Clear();
             _pendingDestroy.Clear();
             _invokes.Clear();

@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force = 0,
-        Impulse = 1,
-        VelocityChange = 3,
-        Acceleration = 5
+        VelocityChange = 3
     }
 
     public enum RigidbodyConstraints
@@ -47,10 +45,7 @@ namespace UnityEngine
             {
                 return;
             }
-            float k = m == ForceMode.VelocityChange ? 1f
-                : m == ForceMode.Impulse ? 1f / mass
-                : m == ForceMode.Acceleration ? Time.deltaTime
-                : Time.deltaTime / mass;
+            float k = m == ForceMode.VelocityChange ? 1f : Time.deltaTime / mass;
             velocity = velocity + f * k;
         }
 
