@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The water that puts fires out. It sits on the water's particle object (hydrant, fountain), so the
 /// engine's OnParticleCollision reaches it with the object that the water hit. Each hit on a pair's fire
-/// lowers that fire's emission; at 0 the fire is out, its smoke stops, "ExtintionFinish" goes out once
-/// with the pair as sender and OnExtintionFinish is raised with the fire's object.
+/// lowers that fire's emission; at 0 the fire is out and stops with its smoke, "ExtintionFinish" goes
+/// out once with the pair as sender and OnExtintionFinish is raised with the fire's object.
 /// </summary>
 public class Extintion : MonoBehaviour
 {
@@ -51,6 +51,8 @@ public class Extintion : MonoBehaviour
             if (pair.Fire.emissionRate <= 0)
             {
                 _finished.Add(pair);
+                // Stopped, the fire stays out while FireController's growth raises its emission again.
+                pair.Fire.Stop();
                 pair.Smoke.Stop();
                 SceneMessenger.Instance.Send(_extintionFinishMessage, pair);
                 if (OnExtintionFinish != null)

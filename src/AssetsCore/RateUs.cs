@@ -88,8 +88,9 @@ public class RateUs : AbstractView {
 
     private void OnTouchUp (Gesture gesture)
     {
-        // The link opens only on release, after a star has been chosen.
-        if (this.rate != 0) {
+        // The link opens only on release, after a star has been chosen; a release while the gate
+        // asked here is open (on its buttons) leaves the opening to Unlock.
+        if (this.rate != 0 && MathUnlocker.Sender == null) {
             if (this.rate > 3) {
                 this.Open(Marketplace.RatingUrl);
             } else {

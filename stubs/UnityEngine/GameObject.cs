@@ -179,13 +179,19 @@ namespace UnityEngine
                     continue;
                 }
                 var m = Messages.Find(c.GetType(), methodName, 1);
+                object result = null;
                 if (m != null && (value == null ? !m.GetParameters()[0].ParameterType.IsValueType : m.GetParameters()[0].ParameterType.IsInstanceOfType(value)))
                 {
-                    Messages.Invoke(c, m, new[] { value });
+                    result = Messages.Invoke(c, m, new[] { value });
                 }
                 else if ((m = Messages.Find(c.GetType(), methodName, 0)) != null)
                 {
-                    Messages.Invoke(c, m, null);
+                    result = Messages.Invoke(c, m, null);
+                }
+                // A method that returns IEnumerator runs as a coroutine, as with Unity's messages and animation events.
+                if (result is System.Collections.IEnumerator routine && c is MonoBehaviour behaviour)
+                {
+                    behaviour.StartCoroutine(routine);
                 }
             }
         }
