@@ -4,7 +4,7 @@ using Xunit;
 
 public class GateRulesTests : SceneTest
 {
-    // The parents gate as ParentsGateTests builds it (hidden until asked); PurchaseTests and SubscribeTests use it too.
+    // The parents gate, hidden until asked; the other tests that go through the gate build it here too.
     internal static MathUnlocker BuildGate()
     {
         var gate = Obj("MathUnlocker");
@@ -33,10 +33,10 @@ public class GateRulesTests : SceneTest
         return ((GameObject)Get(gate, "_content")).activeSelf;
     }
 
-    // Taps the right digit on the gate's keypad, then OK.
-    internal static void Solve(MathUnlocker gate)
+    // Taps the right (or a wrong) digit on the gate's keypad, then OK.
+    internal static void Solve(MathUnlocker gate, bool right = true)
     {
-        Tap(((GameObject[])Get(gate, "_calcButtons"))[Answer(gate)]);
+        Tap(((GameObject[])Get(gate, "_calcButtons"))[(Answer(gate) + (right ? 0 : 1)) % 10]);
         Tap((GameObject)Get(gate, "_okButton"));
     }
 

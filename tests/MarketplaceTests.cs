@@ -28,8 +28,6 @@ public abstract class MarketTest : SceneTest
     static Process _server;
     protected GameObject GateContent;
     MathUnlocker _gate;
-    GameObject[] _digits = new GameObject[10];
-    GameObject _ok;
 
     // The engine stand-in's HttpClient reads HTTP_PROXY once per process, so it is set before any WWW exists.
     [ModuleInitializer]
@@ -174,26 +172,13 @@ public abstract class MarketTest : SceneTest
 
     protected void Gate()
     {
-        var gate = Obj("MathUnlocker");
-        GateContent = Obj("Content", gate);
-        for (int i = 0; i < 10; i++)
-        {
-            _digits[i] = Obj("Digit" + i, GateContent);
-            Add<Animation>(_digits[i]);
-        }
-        _ok = Obj("OK", GateContent);
-        Add<Animation>(_ok);
-        _gate = Add<MathUnlocker>(gate, "_puzzleText", Add<tk2dTextMesh>(Obj("Puzzle", GateContent)),
-            "_answer", Add<TextInput>(Obj("Answer", GateContent)), "_content", GateContent,
-            "_calcButtons", _digits, "_okButton", _ok, "_closeButton", Obj("Close", GateContent));
-        GateContent.SetActive(false);
+        _gate = GateRulesTests.BuildGate();
+        GateContent = (GameObject)Get(_gate, "_content");
     }
 
     protected void AnswerGate(bool right)
     {
-        int answer = ParentsGateTests.Answer(_gate);
-        Tap(_digits[right ? answer : (answer + 1) % 10]);
-        Tap(_ok);
+        GateRulesTests.Solve(_gate, right);
     }
 
     protected static string Cached(string id)
