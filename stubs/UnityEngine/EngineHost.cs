@@ -50,7 +50,6 @@ namespace UnityEngine
 
         internal static float DeltaTime = 0.02f;
         internal static int Frame;
-        internal static bool InEndOfFrame;
         /// <summary>
         /// While the host builds a scene, Awake and OnEnable wait, as they do while Unity loads one;
         /// Loaded() then runs them object by object.
@@ -96,9 +95,7 @@ namespace UnityEngine
             Updating?.Invoke();
             RunInvokes();
             RunCoroutines(false);
-            InEndOfFrame = true;
             RunCoroutines(true);
-            InEndOfFrame = false;
             while (_pendingDestroy.Count > 0)
             {
                 var o = _pendingDestroy[0];
