@@ -149,6 +149,7 @@ public class AutoLadderGlobalController : MonoBehaviour
             SceneMessenger.Instance.Send(OnFiremanAllowDragMessage, this, _carFiremanHolder);
             SceneMessenger.Instance.Send(OnFiremanDropPipeMessage, this, null);
             SceneMessenger.Instance.Send(OnShowDragInHintsMessage, null);
+            HOTween.Kill(BuildingBurnt.GetComponent<tk2dSprite>());
             _sceneSuccess = true;
         }
     }

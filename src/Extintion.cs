@@ -43,7 +43,7 @@ public class Extintion : MonoBehaviour
     {
         foreach (FireSmokePair pair in FireSmokePairs)
         {
-            if (pair.Fire.gameObject != other || _finished.Contains(pair))
+            if (pair.Fire.gameObject != other || _finished.Contains(pair) || !pair.Fire.isPlaying)
             {
                 continue;
             }

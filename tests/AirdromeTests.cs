@@ -41,7 +41,7 @@ public class AirdromeTests : SceneTest
     [InlineData(false)]
     public void Job12_Airdrome_FiresOutInTimeAndRescue_OrPlaneAndMouseFail(bool inTime)
     {
-        Listen("IncrementScore", "PlaneDone", "PlaneFail", "MouseRescue", "MouseFail", "mouseSafe", "connectRamp");
+        Listen("IncrementScore", "PlaneDone", "PlaneFail", "MouseRescue", "MouseFail", "mouseSafe", "connectRamp", "ExtintionFinish");
         var water = Obj("Water");
         var extintion = Add<Extintion>(water);
         var plane = Obj("Plane", null, 10, 0);
@@ -124,6 +124,13 @@ public class AirdromeTests : SceneTest
         Assert.Equal(inTime ? null : "LegsFailure", legs.CurrentClip == null ? null : legs.CurrentClip.name);
         // Scores: the transport, then each plane fire and the rescue.
         Assert.Equal(inTime ? 4 : 1, Count("IncrementScore"));
+        if (!inTime)
+        {
+            // The fires that "stopFire" stopped can no longer be put out.
+            FireTests.Hose(water, a);
+            Run(1f);
+            Assert.Equal(0, Count("ExtintionFinish") + Count("PlaneDone"));
+        }
         Assert.Empty(Debug.Errors);
     }
 }

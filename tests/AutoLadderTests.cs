@@ -93,10 +93,12 @@ public class AutoLadderTests : SceneTest
         Assert.Equal(0, Count("buildingWasBurnt"));
         if (inTime)
         {
+            Say("quenchingStart");
             Say("fireQuenched");
             Assert.Equal(0, Count("allFiresQuenched"));
             Say("fireQuenched");
             Assert.Equal(1, Count("allFiresQuenched"));
+            Say("quenchingStop");
         }
         else
         {
@@ -111,6 +113,9 @@ public class AutoLadderTests : SceneTest
         Contact(sign, "OnTriggerEnter", body);
         Assert.Equal(1, Count("missionComplete"));
         Assert.Equal(inTime, Last("missionComplete"));
+        // A saved building does not burn down later.
+        Run(10.5f);
+        Assert.Equal(inTime ? 0 : 1, Count("buildingWasBurnt"));
         Assert.Empty(Debug.Errors);
     }
 

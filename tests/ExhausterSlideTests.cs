@@ -143,7 +143,7 @@ public class ExhausterSlideTests : SceneTest
         Assert.True(Vector2.Distance(hosePuff.transform.position, hoseFan.transform.position) <= 0.1f);
         Assert.Equal(1, Count("IncrementScore"));
         PutOut(0);
-        Assert.False(((ParticleSystem)Get(_pairs[0], "Smoke")).IsPlaying);
+        Assert.False(((ParticleSystem)Get(_pairs[0], "Smoke")).isPlaying);
         Assert.Equal(1, Count("IncrementScore"));
         PutOut(1);
         Assert.Equal(2, Count("IncrementScore"));

@@ -46,14 +46,14 @@ public class FireTests : SceneTest
         Hose(water, a);
         Assert.Equal(1, Count("ExtintionFinish"));
         Assert.Same(a, SentMessages[0].Sender);
-        Assert.False(Part(a, "Smoke").IsPlaying);
+        Assert.False(Part(a, "Smoke").isPlaying);
         Run(3.5f);
         // The fire stays out (its growth goes on) and its sound has faded; the other one burns on.
-        Assert.False(Part(a).IsPlaying);
+        Assert.False(Part(a).isPlaying);
         Assert.True(Part(a).gameObject.transform.parent.gameObject.audio.volume <= 0);
-        Assert.True(Part(b).IsPlaying && Part(b, "Smoke").IsPlaying);
+        Assert.True(Part(b).isPlaying && Part(b, "Smoke").isPlaying);
         SceneMessenger.Instance.Send("stopFire");
-        Assert.False(Part(b).IsPlaying || Part(b, "Smoke").IsPlaying);
+        Assert.False(Part(b).isPlaying || Part(b, "Smoke").isPlaying);
         Assert.Equal(1, Count("ExtintionFinish"));
         Assert.Empty(Debug.Errors);
     }
@@ -186,7 +186,7 @@ public class FireTests : SceneTest
         Assert.Equal(1, Count("ExtintionFinish"));
         Assert.Equal(new[] { Part(a).gameObject }, finished);
         Assert.Equal(10f, Part(b).emissionRate);
-        Assert.True(Part(b, "Smoke").IsPlaying);
+        Assert.True(Part(b, "Smoke").isPlaying);
         Hose(water, b);
         Assert.Equal(new object[] { a, b }, SentMessages.ConvertAll(m => m.Sender));
         Assert.Equal(new[] { Part(a).gameObject, Part(b).gameObject }, finished);

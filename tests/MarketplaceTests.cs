@@ -102,9 +102,9 @@ public abstract class MarketTest : SceneTest
 
     /// <summary>
     /// Writes the served catalogue: two categories (games: g1 g2, books: k1), the four special lists, a background,
-    /// texts in English and Russian, and each banner's PNG (g2's of the given size).
+    /// texts in English and Russian, and each banner's PNG (g2's of the given size); cut off, only its first half.
     /// </summary>
-    protected static void Catalogue(string rootAttributes = "", string englishExtra = "", int g2Size = 4)
+    protected static void Catalogue(string rootAttributes = "", string englishExtra = "", int g2Size = 4, bool cutOff = false)
     {
         var xml = new StringBuilder("<marketplace bannerShowPeriod=\"30\" background=\"http://banners.apps.example/img/background.png\""
             + " ratingUrl=\"http://rate.example/firefighters\" " + rootAttributes + ">"
@@ -124,7 +124,8 @@ public abstract class MarketTest : SceneTest
         }
         File.WriteAllBytes(Path.Combine(Root, "img", "background.png"), Png(64, 32));
         Directory.CreateDirectory(Path.Combine(Root, "market"));
-        File.WriteAllText(Path.Combine(Root, "market", BuildConfigLoader.LoadConfiguration().BannerID + ".xml"), xml + "</marketplace>");
+        string text = xml + "</marketplace>";
+        File.WriteAllText(Path.Combine(Root, "market", BuildConfigLoader.LoadConfiguration().BannerID + ".xml"), cutOff ? text.Substring(0, text.Length / 2) : text);
     }
 
     // A valid PNG of w x h black pixels.
@@ -277,21 +278,26 @@ public class MarketplaceTests : MarketTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void Error_CorruptVersionsOrBrokenCatalogue_WipesCache_LoadAfterWorks(bool corruptVersions)
+    [InlineData("versions")]
+    [InlineData("catalogue")]
+    [InlineData("cut off")]
+    public void Error_CorruptVersionsBrokenOrCutOffCatalogue_WipesCache_LoadAfterWorks(string broken)
     {
         Catalogue();
         Marketplace market = Market();
         Play();
         Assert.True(Until(() => Marketplace.IsLoad));
-        if (corruptVersions)
+        if (broken == "versions")
         {
             File.WriteAllText(Cached("versions"), "{\"g1\": [");
         }
-        else
+        else if (broken == "catalogue")
         {
             Catalogue(englishExtra: "<text>no id</text>");
+        }
+        else
+        {
+            Catalogue(cutOff: true);
         }
         market.Reload();
         Assert.True(Until(() => !File.Exists(Cached("versions"))));

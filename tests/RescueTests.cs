@@ -139,7 +139,7 @@ public class RescueTests : SceneTest
         Assert.Equal(2, Count("rescueBallAnimationFinished"));
         Assert.Equal(1, Count("failCompete"));
         Assert.Equal("BallJumpDownFail", SentMessages.FindLast(m => m.Data != null).Data);
-        Assert.True(boom.IsPlaying && boom.enableEmission);
+        Assert.True(boom.isPlaying && boom.enableEmission);
         Assert.False(mesh.enabled);
 
         Sent.Clear();
@@ -152,8 +152,8 @@ public class RescueTests : SceneTest
         Run(1.1f);
         Assert.Equal(new[] { "bombExploding" }, Sent);
         Assert.InRange(fuze["_HideTex"].x, 0f, 0.011f);
-        Assert.False(sparks.IsPlaying);
-        Assert.True(collapse.IsPlaying);
+        Assert.False(sparks.isPlaying);
+        Assert.True(collapse.isPlaying);
         Assert.Empty(Debug.Errors);
     }
 

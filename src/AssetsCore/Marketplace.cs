@@ -98,6 +98,7 @@ namespace AssetsCore {
 			}			
 			string bannerData = wwwObject.text;
 			ParseData(bannerData);		
+			if(_existsErrors){ CheckLoad(); yield break; }
 			string mDir = MarketDir;
 			if(Directory.Exists(mDir)){
 				DirectoryInfo dir = new DirectoryInfo(mDir); 

@@ -9,7 +9,7 @@ namespace UnityEngine
 
         // Particles asked for with Emit; playing starts on creation (Unity's default playOnAwake).
         internal int EmittedCount;
-        internal bool IsPlaying = true;
+        public bool isPlaying { get; private set; } = true;
 
         public bool enableEmission { get; set; } = true;
         public float emissionRate { get; set; } = 10f;
@@ -21,12 +21,12 @@ namespace UnityEngine
 
         public void Play()
         {
-            IsPlaying = true;
+            isPlaying = true;
         }
 
         public void Stop()
         {
-            IsPlaying = false;
+            isPlaying = false;
         }
 
         // Removes the live particles: there are none to remove.
