@@ -165,9 +165,9 @@ public class AirdromeMouse : MonoBehaviour
         Quaternion curRotation = gameObject.transform.localRotation;
         Vector3 curPosition = gameObject.transform.localPosition;
 
-        // The target is converted with this object's own transform, so the x and y keys are in
-        // this object's local space.
-        Vector3 tempTargetPosition = gameObject.transform.InverseTransformPoint(targetPosition);
+        // The target is converted into the parent's space, where the localPosition keys live.
+        Transform parent = gameObject.transform.parent;
+        Vector3 tempTargetPosition = parent != null ? parent.InverseTransformPoint(targetPosition) : targetPosition;
 
         AnimationClip fallingClip = new AnimationClip();
 
@@ -256,6 +256,8 @@ public class AirdromeMouse : MonoBehaviour
     {
         SceneMessenger.Instance.Subscribe(_panicMessage, StartPanic);
         SceneMessenger.Instance.Subscribe(_escapeMessage, MouseEscapeMessage);
+        if (!string.IsNullOrEmpty(_savingMessage))
+            SceneMessenger.Instance.Subscribe(_savingMessage, StartSaving);
         EasyTouch.On_TouchStart += TouchOnMouse;
         EasyTouch.On_TouchUp += ReleaseMouse;
     }

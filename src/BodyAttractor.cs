@@ -117,12 +117,12 @@ public class BodyAttractor : MonoBehaviour
             _angularForAdding = _angularOfFinishState - _angle;
 
             _sign = 1.0f;
-            // Angles above 180 degrees turn the other way, stepping by the current angle, so the
+            // Angles above 180 degrees turn the other way, by what is left of the full turn, so the
             // rotation takes the shorter route. For example, at 10 degrees with a finish of 200,
-            // it turns by -10 degrees.
+            // it turns by -170 degrees.
             if (_angularForAdding > 180.0f)
             {
-                _angularForAdding = _angle;
+                _angularForAdding = 360.0f - _angularForAdding;
                 _sign = -1.0f;
             }
             _timesForMove = 0;
@@ -169,8 +169,9 @@ public class BodyAttractor : MonoBehaviour
             if (_translateTexture)
             {
                 _textureObject.transform.position += new Vector3(0, 0, _zTextureCoordinateIfJointed);
-                _textureTranslated = true;
             }
+            // Marks the finish step as done, translated or not, so a touch takes back its star.
+            _textureTranslated = true;
             if (_giveStarForJointing)
             {
                 SceneMessenger.Instance.Send("IncrementScore", null);

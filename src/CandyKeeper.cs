@@ -57,21 +57,22 @@ public class CandyKeeper : MonoBehaviour
 
     private void OnTriggerExit(Collider collider)
     {
+        bool removed = false;
         for (int i = 0; i < _listOfCandles.Count; ++i)
         {
             if (_listOfCandles[i] == collider.gameObject)
             {
                 _listOfCandles.RemoveAt(i);
+                removed = true;
                 // The cover animator must contain states named TransparentState0 up to
                 // TransparentStateN-1 for N candies.
                 _cover.GetComponent<Animator>().Play("TransparentState" + _listOfCandles.Count, 0, 0);
             }
         }
-        if (_listOfCandles.Count == 0)
+        if (removed && _listOfCandles.Count == 0)
         {
             _cave.enabled = true;
-            // Sent on every exit that leaves the list empty, including exits by objects that are
-            // not candies, so stars can be awarded more than once.
+            // Sent only when the last candy leaves, giving back the star the first one cost.
             SceneMessenger.Instance.Send("IncrementScore", null);
             // The bat animation plays only on the first clearing.
             if (_animationIsPlayed)

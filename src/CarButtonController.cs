@@ -48,6 +48,7 @@ public class CarButtonController : MonoBehaviour
 
     void CarDrowned()
     {
+        CancelInvoke("SetCarWorked");
         _carWorked = false;
     }
 
@@ -78,6 +79,10 @@ public class CarButtonController : MonoBehaviour
             if (Mathf.Abs(_caRigidbody.velocity.x) < Mathf.Abs(_caRigidbody.gameObject.GetComponent<CarEngine>()._MaxSpeed))
             {
                 _caRigidbody.AddForce(_force * 3f, ForceMode.VelocityChange);
+            }
+            else
+            {
+                return;
             }
         }
 

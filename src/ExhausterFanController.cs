@@ -109,6 +109,8 @@ public class ExhausterFanController : MonoBehaviour
         if (goal == _fanWork.transform)
         {
             _smokeToSwamp.Remove(obj);
+            // A hidden puff leaves no trigger, so it is taken off the area list here.
+            _smokeInArea.Remove(obj);
 
             obj.gameObject.SetActive(false);
             obj.tag = "Untagged";

@@ -28,6 +28,8 @@ public class FireController : MonoBehaviour
 
     private AudioSource _audioSource;
 
+    private float _volume;
+
     protected void Awake()
     {
         if(_fire == null)
@@ -41,6 +43,8 @@ public class FireController : MonoBehaviour
         {
             _smoke = FindChildByName("Smoke").GetComponent<ParticleSystem>();
         }
+
+        _volume = audio.volume;
     }
 
     protected void Start()
@@ -101,6 +105,8 @@ public class FireController : MonoBehaviour
     {
         _fire.Play();
         _smoke.Play();
+        // A fire stopped or put out earlier faded its sound; it comes back with the fire.
+        audio.volume = _volume;
 
         _fire.emissionRate = 0.5f;
         _smoke.emissionRate = 0.5f;
@@ -137,8 +143,12 @@ public class FireController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Zero emission lets Update fade the sound out.
+    /// </summary>
     public void StopFire(SceneMessage message)
     {
+        _fire.emissionRate = 0;
         _fire.Stop();
         _smoke.Stop();
         _fire.Clear();

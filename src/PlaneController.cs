@@ -64,6 +64,8 @@ public class PlaneController : MonoBehaviour
         // list it never triggers, because the count is already past 0 at the first check.
         if (_firesDone == _fires.Length)
         {
+            // Fires out before the damage started keep it from starting.
+            StopCoroutine("StartDamage");
             _animation.Stop("PlaneDamage");
 
             SceneMessenger.Instance.Send(_planeDoneMessage);
@@ -72,7 +74,7 @@ public class PlaneController : MonoBehaviour
 
     private void StartFire(SceneMessage message)
     {
-        StartCoroutine(StartDamage());
+        StartCoroutine("StartDamage");
     }
 
     private IEnumerator StartDamage()

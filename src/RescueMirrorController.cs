@@ -45,8 +45,6 @@ public class RescueMirrorController : MonoBehaviour {
     private void Start() {
         // The parent's current rotation is saved as the closed pose that Close tweens back to.
         _closedRotation = gameObject.transform.parent.rotation;
-        SceneMessenger.Instance.Subscribe(ActivateMessage, Activate);
-        SceneMessenger.Instance.Subscribe(DeactivateMessage, Deactivate);
         _closedFrameId = _mirrorSprite.GetSpriteIdByName(_closedFrameName);
         _openedFrameId = _mirrorSprite.GetSpriteIdByName(_openedFrameName);
         _audioSource = gameObject.GetComponent<AudioSource>();
@@ -55,6 +53,8 @@ public class RescueMirrorController : MonoBehaviour {
 
     private void Deactivate(SceneMessage message) {
         Active = false;
+        // A half-finished open must not complete, light and announce the mirror later.
+        HOTween.Kill(gameObject.transform.parent);
         Close();
     }
 
@@ -64,9 +64,11 @@ public class RescueMirrorController : MonoBehaviour {
 
     private void OnEnable()
     {
-        // Touch is hooked on enable and unhooked on disable, so repeated enables do not stack
-        // handlers.
+        // Touch and scene messages are hooked on enable and unhooked on disable, so repeated
+        // enables do not stack handlers.
         EasyTouch.On_TouchStart += TouchDown;
+        SceneMessenger.Instance.Subscribe(ActivateMessage, Activate);
+        SceneMessenger.Instance.Subscribe(DeactivateMessage, Deactivate);
     }
     
     private void TouchDown(Gesture gesture)
@@ -131,8 +133,6 @@ public class RescueMirrorController : MonoBehaviour {
     private void OnDisable()
     {
         EasyTouch.On_TouchStart -= TouchDown;
-        // Unsubscribes scene messages on disable, but Start subscribes only once, so a re-enabled
-        // mirror no longer hears activate or deactivate.
         SceneMessenger.Instance.Unsubscribe(this);
     }
 }

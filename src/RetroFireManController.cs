@@ -27,7 +27,6 @@ public class RetroFireManController : MonoBehaviour
     {
         EasyTouch.On_TouchStart += TouchStart;
         EasyTouch.On_TouchUp += TouchUp;
-        // This subscription is never removed in OnDisable or OnDestroy.
         SceneMessenger.Instance.Subscribe(_messageWhenDoorOpens, EnableFiremanCollider);
     }
 
@@ -35,12 +34,14 @@ public class RetroFireManController : MonoBehaviour
     {
         EasyTouch.On_TouchStart -= TouchStart;
         EasyTouch.On_TouchUp -= TouchUp;
+        SceneMessenger.Instance.Unsubscribe(this);
     }
 
     private void OnDestroy()
     {
         EasyTouch.On_TouchStart -= TouchStart;
         EasyTouch.On_TouchUp -= TouchUp;
+        SceneMessenger.Instance.Unsubscribe(this);
     }
 
     /// <summary>

@@ -202,7 +202,7 @@ public class RollMotor : MonoBehaviour
             _hand.transform.eulerAngles = new Vector3(0, 0, 0);
             _fireMan.tag = "Untagged";
             _waterEmitter.maxEmission = 0;
-            if (_doorCatchTrigger != null)
+            if (_doorCatchTrigger != null && _isDoorOpenOnStart)
             {
                 _doorCatchTrigger.SetActive(true);
                 _doorCatchTrigger.collider.enabled = true;

@@ -37,9 +37,10 @@ public class RollTouch : MonoBehaviour {
     {
         if (gesture.pickObject == gameObject)
         {
-            // Raised without a null check, so at least one listener must be subscribed before the
-            // roll can be touched.
-            RollTouchStart();
+            if (RollTouchStart != null)
+            {
+                RollTouchStart();
+            }
             // The flag is cleared after sending, so each report that the pipe is in the tower
             // allows only one disconnect.
             if (_pipeInTower)

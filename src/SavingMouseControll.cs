@@ -133,8 +133,9 @@ public class SavingMouseControll : MonoBehaviour
 
     private void FailStart()
     {
-        // Stops the repeating blink so it cannot overwrite the fail frames set next.
+        // Stops the repeating blink and its pending swaps so they cannot overwrite the fail frames.
         CancelInvoke("Winking");
+        CancelInvoke("ChangeSprite");
         CancelInvoke("HandMoving");
         // The fail sequence runs on timers: FailContinue after 1 s, then Pirate 4 s later.
         Invoke("FailContinue", 1);

@@ -31,10 +31,9 @@ public static class ShuffleUtil{
         List<E> sortedList = new List<E>();
         List<E> tempList = new List<E>(inputList);
 
-        System.Random rnd = new System.Random();
         while (tempList.Count > 0)
         {
-            int indexOfRemovedElem = rnd.Next(0, tempList.Count);
+            int indexOfRemovedElem = UnityEngine.Random.Range(0, tempList.Count);
 
             sortedList.Add(tempList[indexOfRemovedElem]);
             tempList.RemoveAt(indexOfRemovedElem);
@@ -51,8 +50,8 @@ public static class ShuffleUtil{
 
     public static E Get<E>(List<E> list)
     {
-        // An empty list throws, since Next(0, 0) returns 0.
-        return list[new System.Random().Next(0, list.Count)];
+        // An empty list throws, since Range(0, 0) returns 0.
+        return list[UnityEngine.Random.Range(0, list.Count)];
     }
 
     public static E RandomGet<E>(this List<E> list)
@@ -72,6 +71,6 @@ public static class ShuffleUtil{
 
     public static E RandomGet<E>(this E[] array)
     {
-        return array[new System.Random().Next(0, array.Length)];
+        return array[UnityEngine.Random.Range(0, array.Length)];
     }
 }

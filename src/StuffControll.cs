@@ -89,15 +89,14 @@ public class StuffControll : MonoBehaviour
 	
 	private void TriggerExit(SceneMessage message)
 	{
-		// Cleared before the collider check, so an exit message for any item cancels this item's
-		// pending placement.
-		doDinoReplace = false;
 		_coll = message.Data as Collider;
-		if(_coll.gameObject == gameObject)
+		if(_coll.gameObject == gameObject) {
+			doDinoReplace = false;
 			gameObject.transform.position = new Vector3 (
 				gameObject.transform.position.x, 
 				gameObject.transform.position.y,
 				_outOfCarPosition.z);
+		}
 	}
 	
 	private void OnCollisionEnter(Collision collision)

@@ -141,7 +141,7 @@ public class TransformTranslateController: MonoBehaviour
     }
 
     /// <summary>
-    /// Elapsed time restarts from zero. Movement resumes only if autoPlay is true or Start is
+    /// Elapsed time restarts from zero. Movement resumes only if autoPlay is true or Play is
     /// called later.
     /// </summary>
     public void Reset(Transform goal, float delay = 0, float speed = 10, float asseleration = 0, bool autoPlay = false)
@@ -157,11 +157,7 @@ public class TransformTranslateController: MonoBehaviour
         _translateOnStart = autoPlay;
     }
 
-    /// <summary>
-    /// Unity also calls this once as its Start message, so an enabled controller starts moving on
-    /// its first frame.
-    /// </summary>
-    public void Start()
+    public void Play()
     {
         _translateOnStart = true;
     }

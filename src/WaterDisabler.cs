@@ -63,8 +63,9 @@ public class WaterDisabler : MonoBehaviour
     {
         if (gesture.pickObject == gameObject)
         {
-            // When the touch is released, the message is sent, the collider is turned off and the
-            // spray stops.
+            // When the touch is released, the pending pipe check is dropped, the message is sent,
+            // the collider is turned off and the spray stops.
+            CancelInvoke("PipeChecking");
             SceneMessenger.Instance.Send(_waterEnableMessage);
             _waterDisabler.gameObject.SetActive(false);
             _water.maxEmission = 0;

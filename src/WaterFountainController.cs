@@ -21,6 +21,7 @@ public class WaterFountainController : MonoBehaviour
         else
         {
             InitTarget(target);
+            _fireBlock.Collision();
         }
     }
 

@@ -17,7 +17,7 @@ public class AirdromeTests : SceneTest
     // failure countdown, then the big panic, which flips the legs; the saving clip ends in safety).
     static AirdromeMouse Mouse(GameObject ground)
     {
-        var mouse = Obj("Mouse");
+        var mouse = Obj("Mouse", null, 1, 2);
         var anim = Add<Animation>(mouse);
         anim.AddClip(Clip(1f, false, "Jump", 0f, "Panic", 1f), "AirdromePanicAnimation");
         anim.AddClip(Clip(0.4f, true, "SetLegsPanicUpSprite", 0.1f, "SetLegsPanicNormalSprite", 0.3f), "AirdromeBigPanicAnimation");
@@ -93,12 +93,17 @@ public class AirdromeTests : SceneTest
         Assert.Equal(1, Count("IncrementScore"));
 
         SceneMessenger.Instance.Send("startFire");
-        Run(6f);
+        Run(4f);
+        if (inTime)
+        {
+            // Both fires out before the plane's damage starts.
+            FireTests.Hose(water, a);
+            FireTests.Hose(water, b);
+        }
+        Run(2f);
         Assert.True(mouse.animation.IsPlaying("AirdromeBigPanicAnimation"));
         if (inTime)
         {
-            FireTests.Hose(water, a);
-            FireTests.Hose(water, b);
             SceneMessenger.Instance.Send("rampSafe");
         }
         Run(10f);
@@ -132,5 +137,19 @@ public class AirdromeTests : SceneTest
             Assert.Equal(0, Count("ExtintionFinish") + Count("PlaneDone"));
         }
         Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Job12_AirdromeMouse_SavingMessageRescuesIt()
+    {
+        Listen("MouseRescue", "MouseFail");
+        var mouse = Mouse(Obj("Ground", null, 4, -3));
+        Set(mouse, "_savingMessage", "saveMouse");
+        Play();
+        Run(1f);
+        SceneMessenger.Instance.Send("saveMouse");
+        Run(12f);
+        Assert.Equal(1, Count("MouseRescue"));
+        Assert.Equal(0, Count("MouseFail"));
     }
 }

@@ -57,7 +57,8 @@ public class DrivingTests : SceneTest
         Assert.Equal(1, Count("HatchOpen"));
         Hold(button);
         Hold(button);
-        Assert.Equal(13f, body.velocity.x);
+        // Past the engine's top speed the button pushes no more.
+        Assert.Equal(12f, body.velocity.x);
         Tap(hatch);
         Assert.Equal(0, Count("HatchClose"));
         Run(0.6f);
@@ -68,7 +69,7 @@ public class DrivingTests : SceneTest
 
         wheel.transform.localRotation = Quaternion.identity;
         EngineHost.Step();
-        Assert.Equal(6.5f, wheel.transform.localEulerAngles.x, 2);
+        Assert.Equal(6f, wheel.transform.localEulerAngles.x, 2);
         Assert.Empty(Debug.Errors);
     }
 

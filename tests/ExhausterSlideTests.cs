@@ -158,6 +158,21 @@ public class ExhausterSlideTests : SceneTest
     }
 
     [Fact]
+    public void Job14_Translate_WaitsUntilPlayedUnlessSetToMoveOnStart()
+    {
+        var goal = Obj("Goal", null, 5, 0);
+        var idle = Add<TransformTranslateController>(Obj("Idle"), "_goal", goal.transform, "_delay", 0f);
+        var moving = Add<TransformTranslateController>(Obj("Moving"), "_goal", goal.transform, "_delay", 0f, "_translateOnStart", true);
+        Play();
+        Run(1f);
+        Assert.Equal(0f, idle.transform.position.x);
+        Assert.True(moving.transform.position.x > 4.9f);
+        idle.Play();
+        Run(1f);
+        Assert.True(idle.transform.position.x > 4.9f);
+    }
+
+    [Fact]
     public void Job15_Slide_SmokeAndFireDone_MouseSlidesAndIsHappy()
     {
         var area = Obj("SmokeArea");

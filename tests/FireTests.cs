@@ -54,6 +54,11 @@ public class FireTests : SceneTest
         Assert.True(Part(b).isPlaying && Part(b, "Smoke").isPlaying);
         SceneMessenger.Instance.Send("stopFire");
         Assert.False(Part(b).isPlaying || Part(b, "Smoke").isPlaying);
+        Run(1f);
+        Assert.True(Part(b).gameObject.transform.parent.gameObject.audio.volume <= 0);
+        // Started again, the fire has its sound back.
+        SceneMessenger.Instance.Send("startFire");
+        Assert.Equal(1f, Part(b).gameObject.transform.parent.gameObject.audio.volume);
         Assert.Equal(1, Count("ExtintionFinish"));
         Assert.Empty(Debug.Errors);
     }
@@ -73,11 +78,17 @@ public class FireTests : SceneTest
         var block = Obj("Block");
         block.layer = LayerMask.NameToLayer("FireBlock");
         var body = Add<Rigidbody>(block);
+        var block2 = Obj("Block2");
+        block2.layer = block.layer;
+        var body2 = Add<Rigidbody>(block2);
         var wall = Obj("Wall");
         var nozzle = Obj("Nozzle");
         var jet = Add<ParticleEmitter>(Obj("Jet"));
         var stopper = Add<BoxCollider>(Obj("Stopper"));
         Add<WaterDisabler>(nozzle, "_water", jet, "_waterDisabler", stopper);
+        var tip = Obj("Tip");
+        var tipJet = Add<ParticleEmitter>(Obj("TipJet"));
+        Add<TipWaterDisabler>(Obj("TipHolder"), "_water", tipJet, "_waterDisabler", Add<BoxCollider>(Obj("TipStopper")), "_tip", tip);
         var animal = Obj("Animal");
         var dirt = Add<tk2dSprite>(Obj("Dirt", animal));
         Add<AnimalWashingController>(animal, "_waterFontain", fountain, "_dirt", dirt);
@@ -103,15 +114,27 @@ public class FireTests : SceneTest
         Assert.Equal(0f, jet.maxEmission);
         Assert.False(stopper.gameObject.activeSelf);
         Assert.Equal(1, Count("DisableWater"));
+        // A quick tap, let go before the pipe check, leaves the nozzle and the tip dry.
+        foreach (var held in new[] { nozzle, tip })
+        {
+            EasyTouch.Press(held, held.transform.position);
+            EngineHost.Step();
+            EasyTouch.Release();
+            Run(0.3f);
+        }
+        Assert.Equal(0f, jet.maxEmission);
+        Assert.Equal(0f, tipJet.maxEmission);
 
-        // Hits in quick succession build up the push on a block in the FireBlock layer only.
+        // Hits in quick succession build up the push on blocks in the FireBlock layer only, also
+        // when the water goes from one block to another.
         for (int i = 0; i < 4; i++)
         {
             fountain.SendMessage("OnParticleCollision", block);
             fountain.SendMessage("OnParticleCollision", wall);
+            fountain.SendMessage("OnParticleCollision", block2);
             EngineHost.Step();
         }
-        Assert.True(body.velocity.x > 0);
+        Assert.True(body.velocity.x > 0 && body2.velocity.x > 0);
         Assert.Null(wall.GetComponent<FireBlock>());
 
         for (int i = 0; i < 1000; i++)

@@ -112,6 +112,28 @@ public class LadderCaveTests : SceneTest
     }
 
     [Fact]
+    public void Job18_Attractor_TurnsTheShortWayToItsAngle_TouchTakesTheStarBack()
+    {
+        Listen("IncrementScore", "DecrementScore");
+        var body = Obj("Body", null, 1, 1);
+        Add<Rigidbody>(body);
+        var bodyCol = Add<BoxCollider>(body);
+        body.transform.eulerAngles = new Vector3(0, 0, 10);
+        var spot = Obj("Spot", null, 3, 1);
+        Add<BodyAttractor>(spot, "_attractedCollider", bodyCol, "_textureObject", Obj("Texture", body),
+            "_giveStarForJointing", true, "_angularOfFinishState", 200f, "_countPointForFinish", 10);
+        Play();
+        Contact(spot, "OnTriggerEnter", bodyCol);
+        Run(0.5f);
+        Near(spot.transform.position, body.transform.position);
+        Assert.Equal(200f, body.transform.eulerAngles.z, 1);
+        Assert.Equal(1, Count("IncrementScore"));
+        Tap(body);
+        Assert.Equal(1, Count("DecrementScore"));
+        Assert.False(body.rigidbody.isKinematic);
+    }
+
+    [Fact]
     public void Job19_CaveHole_OpensOnlyWhenReady_FollowsFingerOverBats_CandiesDarkenAndScore()
     {
         var cam = Obj("Camera");
@@ -195,6 +217,7 @@ public class LadderCaveTests : SceneTest
         }
         Assert.Equal("TransparentState0", blackout.PlayedState);
         Assert.True(caveCol.enabled && flaps[0].animation.isPlaying);
+        Contact(keeper, "OnTriggerExit", caveCol);
         Assert.Equal(new[] { "BatOutCave", "DecrementScore", "IncrementScore" }, Sent);
         Contact(candies[0], "OnCollisionEnter", new Collision(caveCol));
         Assert.True(candies[0].audio.isPlaying);

@@ -266,5 +266,13 @@ public class RescueTests : SceneTest
         Tap(mirror);
         Run(1.1f);
         Assert.Equal(2, Sent.Count);
+        // Deactivated while it turns open, it neither lights nor announces an open mirror.
+        Send("rescueMirrorActivate");
+        Tap(mirror);
+        Run(0.5f);
+        Send("rescueMirrorDeactivate");
+        Run(1.1f);
+        Assert.Equal(2, Sent.Count);
+        Assert.Equal("Mirror", _mirrorSprite.SpriteName);
     }
 }

@@ -371,6 +371,8 @@ namespace AssetsCore {
 			if(Banners != null) Banners.Clear();
 			if(BigBanners != null) BigBanners.Clear();
 			if(Buttons != null) Buttons.Clear();
+			if(Dynamics != null) Dynamics.Clear();
+			if(AllBanners != null) AllBanners.Clear();
 			if(Categories != null) Categories.Clear();		
 			string mDir = MarketDir;
 			if(Directory.Exists(mDir)){
